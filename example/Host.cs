@@ -10,7 +10,11 @@ using System.Reflection;
 using TellaDor.Installers;
 using TellaDor.Services;
 using TMCommand;
+using TMPro;
+using TrainingManager;
+using TrainingManager.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using VehicleDynamics.Breakdown;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -73,6 +77,19 @@ public class Host
                         EngineLoop.Frame();
                     }
                     break;
+                case "type":
+                    var component = Find(words[1]);
+                    var input = Scene.Field(component, words[2]).GetValue(component);
+                    var text = words.Length > 3 ? words[3] : string.Empty;
+                    if (input is Toggle toggle)
+                    {
+                        toggle.isOn = bool.Parse(text);
+                    }
+                    else
+                    {
+                        ((TMP_InputField) input).text = text;
+                    }
+                    break;
                 case "call":
                     Call(Find(words[1]), words[2], words.Length > 3 ? words[3] : null);
                     break;
@@ -120,12 +137,19 @@ public class Host
         method.Invoke(component, arguments);
     }
 
-    /// <summary>The objects a caller hands in are the host's own: commands and route editors that log.</summary>
+    /// <summary>
+    /// The objects a caller hands in: the host's own commands and route editors, which log, and the goal
+    /// of the table's row with that alias, as the row's remove button hands it.
+    /// </summary>
     private static object Convert(string value, Type type)
     {
         if (type == typeof(ITMCommand))
         {
             return new HostCommand(value);
+        }
+        if (type == typeof(TMGoal))
+        {
+            return Object.FindObjectsOfType<TableExerciseGoals>(true)[0].DataSource.First(g => g.Alias == value);
         }
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
@@ -155,7 +179,7 @@ public class Host
         }
         if (Get("sprite") is Sprite sprite)
         {
-            yield return "sprite=" + sprite.name;
+            yield return "sprite=" + sprite.name + (sprite.texture == null ? "" : $"({sprite.texture.width}x{sprite.texture.height})");
         }
         if (Get("enabled") is false)
         {

@@ -1,8 +1,12 @@
 // What the scene file would hold: the GameObjects, their components and the references between them.
+using System;
 using System.Reflection;
 using TellaDor.HUD;
 using TellaDor.Services;
 using TMCommand;
+using TMPro;
+using TrainingManager;
+using TrainingManager.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,6 +45,56 @@ public static class Scene
         }
         lamps.RPMBusBackground.sprite = new Sprite { name = "RPM_Bus_Day" };
         lamps.RPMBVanBackground.sprite = new Sprite { name = "RPM_Van_Day" };
+
+        BuildEditor();
+    }
+
+    private static void BuildEditor()
+    {
+        var editor = Node("Editor");
+        editor.AddComponent<TMConfigMenu>();
+        var dialogs = editor.AddComponent<TMDialogManager>();
+        var goals = editor.AddComponent<TMGoalsComponentController>();
+
+        var wizard = Add<WizardPagesController>("Wizard", editor);
+        wizard.Pages = new[] { Node("ExercisePage", wizard.gameObject), Node("ParamsPage", wizard.gameObject), Node("GoalsPage", wizard.gameObject) };
+        wizard.gameObject.SetActive(false);
+        dialogs._wizardPagesController = wizard;
+        dialogs._globalExerciseParams = wizard.Pages[1].AddComponent<GlobalExerciseParamsController>();
+        dialogs._globalExerciseParams.PreviewImage = Add<Image>("PreviewImage", wizard.Pages[1]);
+        dialogs._globalExerciseParams.PreviewImage.gameObject.SetActive(false);
+        dialogs._globalExerciseParams.PreviewImagePlaceholder = Node("PreviewImagePlaceholder", wizard.Pages[1]);
+        goals.TableTmExerciseGoals = Add<TableExerciseGoals>("GoalsTable", wizard.Pages[2]);
+        goals.TableTmExerciseGoals.OnSelect.AddListener(goals.HandleOnSelectGoal);
+
+        dialogs.GoalsDialogInstance = Node("GoalsDialog", editor);
+        goals.GoalsDialog = dialogs.GoalsDialogInstance.AddComponent<GoalsDialog>();
+        goals.GoalsDialog.GoalsList = Add<ListViewGoals>("GoalsList", dialogs.GoalsDialogInstance);
+        goals.GoalsDialog.GoalsList.OnSelect.AddListener(goals.HandleOnSelectGoalFromDialog);
+        dialogs.LocutionsDialogInstance = Node("LocutionsDialog", editor);
+        foreach (var field in new[] { "GoalText", "GoalAlias", "GoalCount", "LocutionText", "LocutionAlias" })
+        {
+            var dialog = field.StartsWith("Goal") ? dialogs.GoalsDialogInstance : dialogs.LocutionsDialogInstance;
+            Set(dialogs, field, Add<TMP_InputField>(field, dialog));
+        }
+        dialogs.GoalsDialogInstance.SetActive(false);
+        dialogs.LocutionsDialogInstance.SetActive(false);
+
+        var runtimeDialog = Add<TMRuntimeDialog>("RuntimeDialog", null);
+        foreach (var field in new[] { "Title", "Message", "Message2" })
+        {
+            Set(runtimeDialog, field, Add<TextMeshProUGUI>(field, runtimeDialog.gameObject));
+        }
+        runtimeDialog.Icon = Add<Image>("Icon", runtimeDialog.gameObject);
+        runtimeDialog.ErrorSprite = new Sprite { name = "ErrorIcon" };
+        Node("AcceptButton", runtimeDialog.gameObject);
+        runtimeDialog.CancelButton = Node("CancelButton", runtimeDialog.gameObject);
+        runtimeDialog.gameObject.SetActive(false);
+    }
+
+    private static T Add<T>(string name, GameObject parent) where T : Component
+    {
+        return Node(name, parent).AddComponent<T>();
     }
 
     public static GameObject Node(string name, GameObject parent = null, bool ui = false)
@@ -50,18 +104,23 @@ public static class Scene
         return node;
     }
 
-    /// <summary>Sets a serialized field, private ones and those of base types included.</summary>
-    public static void Set(object target, string name, object value)
+    /// <summary>A serialized field, private ones and those of base types included.</summary>
+    public static FieldInfo Field(object target, string name)
     {
         for (var type = target.GetType(); type != null; type = type.BaseType)
         {
             var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (field != null)
             {
-                field.SetValue(target, value);
-                return;
+                return field;
             }
         }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static void Set(object target, string name, object value)
+    {
+        Field(target, name).SetValue(target, value);
     }
 
     /// <summary>A needle drawn at rest: its pivot at the angle of the lowest value.</summary>

@@ -66,6 +66,7 @@ namespace TrainingManager {
             _configuration = configuration;
             _runtimeDialog = runtimeDialog;
             _configMenu = configMenu;
+            ExerciseConverted += () => _tmGlobalService.Exercise.TrainingManagerExercise.Product = _configuration.TMBaseProduct;
         }
 
 
@@ -140,8 +141,8 @@ namespace TrainingManager {
                string message1 = _tmGlobalService.Localization.Get("locution_1936");
                string message2 = _tmGlobalService.Localization.Get("locution_1938");
                // Accepting a product mismatch loads the exercise, sets SaveWarning and raises
-               // ExerciseConverted. ExerciseConverted is invoked with no null check, so it needs a
-               // subscriber by then. The second action does nothing, which cancels the load.
+               // ExerciseConverted, whose subscriber from Construct gives the exercise the base
+               // product. The second action does nothing, which cancels the load.
                _runtimeDialog.ShowDialog(title: popupTitle, msg: message1, msg2: message2,
                    action: () => {
                       _configMenu.SaveWarning = true;

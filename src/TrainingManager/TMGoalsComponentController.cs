@@ -87,7 +87,11 @@ public class TMGoalsComponentController : MonoBehaviour {
         TableTmExerciseGoals.DataSource = _dataSources.SelectedGoals;
     }
 
+    /// <summary>
+    /// Writes the table's goals into the loaded exercise.
+    /// </summary>
     public void Save() {
+        _tmGlobalService.Exercise.TrainingManagerExercise.Goals = _dataSources.SelectedGoals.ToList();
     }
 
     /// <summary>

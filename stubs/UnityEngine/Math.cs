@@ -59,6 +59,24 @@ namespace UnityEngine
         }
     }
 
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a = 1f)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color red => new Color(1f, 0f, 0f);
+    }
+
     public static class Mathf
     {
         public static float Lerp(float a, float b, float t)

@@ -1,5 +1,8 @@
 using DataBus;
 using TellaDor.Services;
+using TellaDor.Services.TrainingManager;
+using TrainingManager;
+using TrainingManager.UI;
 using Zenject;
 
 namespace TellaDor.Installers
@@ -15,6 +18,13 @@ namespace TellaDor.Installers
             Container.Bind<ICoroutineService>().To<CoroutineService>().FromComponentInHierarchy().AsSingle();
             Container.Bind<IGUIService>().To<GUIService>().AsSingle();
             Container.Bind<VehicleDatabase>().AsSingle();
+
+            Container.BindInterfacesTo<LocalizationService>().AsSingle();
+            Container.Bind<Configuration.IConfiguration>().To<Configuration.Configuration>().AsSingle();
+            Container.Bind<ITrainingManagerEditorGlobalService>().To<TrainingManagerEditorGlobalService>().AsSingle();
+            Container.Bind<TMDialogManager>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<TMRuntimeDialog>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<TMConfigMenu>().FromComponentInHierarchy().AsSingle();
         }
     }
 }
