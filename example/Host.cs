@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using RouteCreator;
 using TellaDor.Installers;
 using TellaDor.Services;
 using TMCommand;
@@ -39,6 +40,8 @@ public class Host
         {
             initializable.Initialize();
         }
+        Object.FindObjectsOfType<TMInputToEntitiesManager>(true)[0].OnClick +=
+            (point, gameObject, key) => Console.WriteLine($"OnClick {point} {gameObject?.name ?? "null"} {(TellaDor.Input.Command) key}");
         return host;
     }
 
@@ -76,6 +79,10 @@ public class Host
                     {
                         EngineLoop.Frame();
                     }
+                    break;
+                case "click":
+                    Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+                    Input.PressMouseButton(0);
                     break;
                 case "type":
                     var component = Find(words[1]);
@@ -143,9 +150,9 @@ public class Host
     /// </summary>
     private static object Convert(string value, Type type)
     {
-        if (type == typeof(ITMCommand))
+        if (type == typeof(ITMCommand) || type == typeof(IRouteEditor))
         {
-            return new HostCommand(value);
+            return new Logged(value);
         }
         if (type == typeof(TMGoal))
         {
@@ -196,11 +203,12 @@ public class Host
         return item as string ?? string.Join(" ", item.GetType().GetFields().Select(f => f.GetValue(item)));
     }
 
-    private class HostCommand : ITMCommand
+    /// <summary>A command or route editor of the host's own, which logs what it is asked to do.</summary>
+    private class Logged : ITMCommand, IRouteEditor
     {
         private readonly string name;
 
-        public HostCommand(string name)
+        public Logged(string name)
         {
             this.name = name;
         }
@@ -208,5 +216,7 @@ public class Host
         public void Execute() => Debug.Log("execute " + name);
         public void Undo() => Debug.Log("undo " + name);
         public void Clear() => Debug.Log("clear " + name);
+        public void Edit() => Debug.Log("edit route " + name);
+        public void Delete() => Debug.Log("delete route " + name);
     }
 }

@@ -1,14 +1,18 @@
 // What the scene file would hold: the GameObjects, their components and the references between them.
 using System;
+using System.Linq;
 using System.Reflection;
 using TellaDor.HUD;
 using TellaDor.Services;
+using TellaDor.ViewControllers;
 using TMCommand;
 using TMPro;
 using TrainingManager;
 using TrainingManager.UI;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
+using VehicleDynamics;
 
 public static class Scene
 {
@@ -47,6 +51,69 @@ public static class Scene
         lamps.RPMBVanBackground.sprite = new Sprite { name = "RPM_Van_Day" };
 
         BuildEditor();
+        BuildRoutePanels();
+        BuildWorld();
+    }
+
+    private static void BuildRoutePanels()
+    {
+        var itemPanel = Node("ScenarioItemPanel", null, true).AddComponent<AddItemController>();
+        Node("ItemList", itemPanel.gameObject);
+
+        var routePanel = Panel("RoutePanel", null, 300f, 200f).AddComponent<EditFreeRoutePanelController>();
+        var modified = new UnityEvent();
+        modified.AddListener(() => Debug.Log("route modified"));
+        Set(routePanel, "onRouteModified", modified);
+        Set(routePanel, "repetitionsButtonText", Node("RepetitionsButton", routePanel.gameObject).AddComponent<TextMeshProUGUI>());
+        var properties = Panel("PropertiesPanel", routePanel.gameObject, 250f, 400f);
+        Set(routePanel, "propertiesPanel", properties);
+        var freeRoute = properties.AddComponent<FreeRoutePanelController>();
+        foreach (var field in typeof(FreeRoutePanelController).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                     .Where(f => f.IsDefined(typeof(SerializeField))))
+        {
+            var node = Node(field.Name, properties);
+            if (field.FieldType == typeof(Toggle))
+            {
+                var background = Add<Image>("Background", node);
+                background.gameObject.SetActive(false);
+                node.AddComponent<ItemToggleController>().Background = background;
+            }
+            field.SetValue(freeRoute, node.AddComponent(field.FieldType));
+        }
+        routePanel.gameObject.SetActive(false);
+    }
+
+    private static void BuildWorld()
+    {
+        var camera = Node("Camera");
+        camera.transform.position = new Vector3(0f, 5f, -10f);
+        var services = Node("SceneServices");
+        services.AddComponent<AWSCameraService>().MainCamera = camera.AddComponent<Camera>();
+        services.AddComponent<TMInputToEntitiesManager>();
+
+        Box("Ground", null, new Vector3(0f, -0.5f, 50f), new Vector3(100f, 1f, 100f));
+        var vehicle = Node("Vehicle");
+        vehicle.transform.position = new Vector3(0f, 0f, 10f);
+        services.AddComponent<VehicleService>().MainVehicle = vehicle.AddComponent<Vehicle>();
+        Box("Body", vehicle, new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 5f));
+        Box("Perception", vehicle, new Vector3(0f, 1.5f, 0f), new Vector3(3f, 3f, 6f)).gameObject.layer = 8;
+    }
+
+    private static BoxCollider Box(string name, GameObject parent, Vector3 center, Vector3 size)
+    {
+        var box = Add<BoxCollider>(name, parent);
+        box.center = center;
+        box.size = size;
+        return box;
+    }
+
+    /// <summary>A UI panel with its background image, its top left corner at its position.</summary>
+    private static GameObject Panel(string name, GameObject parent, float width, float height)
+    {
+        var panel = Node(name, parent, true);
+        ((RectTransform) panel.transform).sizeDelta = new Vector2(width, height);
+        panel.AddComponent<Image>();
+        return panel;
     }
 
     private static void BuildEditor()

@@ -72,6 +72,7 @@ namespace UnityEngine
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             Time.frameCount++;
+            Input.BeginFrame();
             var running = coroutines.ToList();
             var live = Object.FindObjectsOfType<Behaviour>(false).Where(b => b.enabled).ToList();
             foreach (var behaviour in live)
@@ -101,6 +102,9 @@ namespace UnityEngine
             started.Clear();
             Time.time = 0;
             Time.frameCount = 0;
+            Input.mousePosition = default;
+            Input.PressMouseButton(-1);
+            Input.BeginFrame();
         }
 
         /// <summary>Calls the message method the type or a base type declares; an exception is logged.</summary>

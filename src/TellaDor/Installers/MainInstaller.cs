@@ -25,6 +25,13 @@ namespace TellaDor.Installers
             Container.Bind<TMDialogManager>().FromComponentInHierarchy().AsSingle();
             Container.Bind<TMRuntimeDialog>().FromComponentInHierarchy().AsSingle();
             Container.Bind<TMConfigMenu>().FromComponentInHierarchy().AsSingle();
+
+            Container.Bind<IInputService>().To<InputService>().AsSingle();
+            Container.Bind<IAWSCameraService>().To<AWSCameraService>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<IVehicleService>().To<VehicleService>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<ITMSceneService>().To<TMSceneService>().AsSingle();
+            Container.Bind<AddItemController>().FromComponentInHierarchy().AsSingle();
+            Container.BindInterfacesTo<TMInputToEntitiesManager>().FromComponentInHierarchy().AsSingle();
         }
     }
 }
