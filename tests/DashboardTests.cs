@@ -22,15 +22,28 @@ public class AirPressureTests
     }
 
     [Fact]
-    public void EngineOffKeepsTheNeedlesAndKeyOffReturnsThemToZero()
+    public void KeyOffOrEngineOffSendsTheNeedlesToZeroAndTheKeyAloneDoesNotMoveThem()
     {
         var host = Host("frames 1", "set EngineRunning true", "set IgnitionKey 0", "set BrakePressure 8.0", "frames 100",
-            "set EngineRunning false", "set BrakePressure 2.0", "frames 100");
+            "set IgnitionKey -1", "frames 100");
+        Assert.Equal(135f, Angle("MainNeedle"), 0.5f);
+        host.Execute("set IgnitionKey 0");
+        host.Execute("frames 100");
         Assert.Equal(279f, Angle("MainNeedle"), 0.5f);
-        host.Execute("set IgnitionKey -1");
+        host.Execute("set EngineRunning false");
         host.Execute("frames 100");
         Assert.Equal(135f, Angle("MainNeedle"), 0.5f);
         Assert.Equal(135f, Angle("SecondaryNeedle"), 0.5f);
+        host.Execute("set IgnitionKey -1");
+        host.Execute("set IgnitionKey 0");
+        host.Execute("frames 100");
+        Assert.Equal(135f, Angle("MainNeedle"), 0.5f);
+        // The engine stalling while the needles still rise sends them back as well.
+        host.Execute("set EngineRunning true");
+        host.Execute("frames 5");
+        host.Execute("set EngineRunning false");
+        host.Execute("frames 150");
+        Assert.Equal(135f, Angle("MainNeedle"), 0.5f);
     }
 }
 
@@ -104,6 +117,19 @@ public class DashboardLightsTests
         host.Execute("frames 101");
         Assert.False(On("FullBeamLights"));
         Assert.False(On("LeftBlinker"));
+
+        // The key turned off during the test stops it: lamps stay off, and the arrows blink later on.
+        host.Execute("set BeamLights true");
+        host.Execute("set IgnitionKey -1");
+        host.Execute("set IgnitionKey 0");
+        host.Execute("frames 10");
+        host.Execute("set IgnitionKey -1");
+        host.Execute("frames 101");
+        Assert.False(On("BeamLights"));
+        host.Execute("set EngineRunning true");
+        host.Execute("set LeftBlinkerLights true");
+        host.Execute("frames 1");
+        Assert.True(On("LeftBlinker"));
     }
 
     [Fact]
@@ -159,6 +185,12 @@ public class DashboardLightsTests
         host.Execute("frames 1");
         Assert.True(On("CentralPanelTruck"));
         Assert.False(bus.enabled);
+        // A van, then a bus again, each brings its own background back.
+        host.Execute("set VehicleStaticInfo 2");
+        Assert.True(Get<Image>("RPMBVanBackground").enabled);
+        host.Execute("set VehicleStaticInfo 1");
+        Assert.True(bus.enabled);
+        Assert.False(Get<Image>("RPMBVanBackground").enabled);
     }
 
     [Fact]

@@ -74,8 +74,8 @@ namespace TellaDor.HUD
 
         private void IndicatorsAnimationFloat(DataBusObject dataBusObject)
         {
-            // Both conditions are needed: with the key on but the engine off, the needles keep
-            // their last target instead of following pressure.
+            // Both conditions are needed: with the key on but the engine off, the needles stay at
+            // zero instead of following pressure.
             if (_isEngineRunning && (_keyState >= 0))
             {
                 if (ObjectUtil.IsNotNull(_descAirPressure.AirPressureMainNeedle.Pivot))
@@ -83,8 +83,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () =>
-                            NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset)
+                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () => _isEngineRunning && (_keyState >= 0)
+                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset : 0)
                     );
                 }
 
@@ -93,8 +93,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () =>
-                            NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset)
+                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () => _isEngineRunning && (_keyState >= 0)
+                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset : 0)
                     );
                 }
             }
@@ -115,6 +115,10 @@ namespace TellaDor.HUD
                 // change.
                 IndicatorsAnimation(new DataBusObject(DataBusKey.IgnitionKey, GetValue(DataBusKey.IgnitionKey, 0)));
             }
+            else
+            {
+                InitialState();
+            }
         }
 
         /// <summary>
@@ -129,7 +133,8 @@ namespace TellaDor.HUD
             while (Math.Abs(destinationValue - currentValue) > 0.1f)
             {
                 // The target is read again every frame through the delegate, so a pressure change
-                // during the motion is followed without a restart.
+                // during the motion is followed without a restart, and so is the engine stopping or
+                // the key going off, which turn the pressure target to zero.
                 destinationValue = CalculateRotation(needle, CalculateNeedleValue(needle, value));
 
                 yield return CoroutineUtils.WaitForTheNextFrame();
@@ -148,15 +153,15 @@ namespace TellaDor.HUD
         {
             _keyState = (int) dataBusObject.Value;
 
-            if (_keyState >= 0)
+            if (_isEngineRunning && (_keyState >= 0))
             {
                 if (ObjectUtil.IsNotNull(_descAirPressure.AirPressureMainNeedle.Pivot))
                 {
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () =>
-                            NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset)
+                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () => _isEngineRunning && (_keyState >= 0)
+                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset : 0)
                     );
                 }
 
@@ -165,8 +170,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () =>
-                            NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset)
+                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () => _isEngineRunning && (_keyState >= 0)
+                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset : 0)
                     );
                 }
             }

@@ -48,6 +48,10 @@ namespace TellaDor.HUD
         private IEnumerator<float> _LeftBlinkcoroutine;
 
         private bool _isInitialAnimation;
+        /// <summary>
+        /// The lamp self-test, stored so that turning the key off stops it
+        /// </summary>
+        private IEnumerator<float> _initialAnimationCoroutine;
 
         private const string DaySuffix = "_Day";
         private const string NightSuffix = "_Night";
@@ -257,15 +261,21 @@ namespace TellaDor.HUD
         {
             _keyState = (int)dataBusObject.Value;
             // Key position 0 with the engine stopped starts the two second lamp self-test;
-            // position -1 turns every lamp off.
+            // position -1 stops it and turns every lamp off.
             if (_keyState == 0 && !_isEngineRunning)
             {
-                coroutineService.StartCoroutine(this, InitialAnimation(2));
+                _initialAnimationCoroutine = InitialAnimation(2);
+                coroutineService.StartCoroutine(this, _initialAnimationCoroutine);
                 return;
             }
 
             if (_keyState == -1)
             {
+                if (_initialAnimationCoroutine != null)
+                {
+                    coroutineService.StopCoroutine(this, _initialAnimationCoroutine);
+                }
+                _isInitialAnimation = false;
                 ForceDisplayIndicators(false);
             }
         }
@@ -350,10 +360,11 @@ namespace TellaDor.HUD
                     // becomes "_Day", and a Unity clone suffix is removed so the atlas lookup
                     // finds the entry.
                     _descLights.RPMBusBackground.sprite = atlas.GetSprite(_descLights.RPMBusBackground.sprite.name.Replace(NightSuffix, DaySuffix).RemoveCloneSuffix());
+                    _descLights.RPMBusBackground.enabled = true;
                 }
                 if (ObjectUtil.IsNotNull(_descLights.RPMBVanBackground))
                 {
-                    // Only the background that matches the RPM type stays enabled; the other one
+                    // Only the background that matches the RPM type is enabled; the other one
                     // is switched off.
                     _descLights.RPMBVanBackground.enabled = false;
                 }
@@ -363,6 +374,7 @@ namespace TellaDor.HUD
                 if (ObjectUtil.IsNotNull(_descLights.RPMBVanBackground) && ObjectUtil.IsNotNull(_descLights.RPMBVanBackground.sprite))
                 {
                     _descLights.RPMBVanBackground.sprite = atlas.GetSprite(_descLights.RPMBVanBackground.sprite.name.Replace(NightSuffix, DaySuffix).RemoveCloneSuffix());
+                    _descLights.RPMBVanBackground.enabled = true;
                 }
                 if (ObjectUtil.IsNotNull(_descLights.RPMBusBackground))
                 {
