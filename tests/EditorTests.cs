@@ -142,6 +142,11 @@ public class GoalsTableTests
     {
         var host = Host();
         host.Pick(0, Editor.Data("truck_exercise.tm"));
+        // Accept with no goal chosen in the dialog only closes it.
+        host.Execute("call TMGoalsComponentController ShowGoalsPopup");
+        host.Execute("call TMGoalsComponentController AcceptGoal");
+        Assert.False(On("GoalsDialog"));
+        Assert.Equal(new[] { "goal_park 2 " }, Editor.Rows<TableExerciseGoals>());
         host.Execute("call TMGoalsComponentController ShowGoalsPopup");
         host.Execute("call ListViewGoals Select 1");
         host.Execute("call TMGoalsComponentController AcceptGoal");

@@ -226,6 +226,7 @@ namespace TrainingManager {
                 new Vector2(0.5f, 0.5f));
             _globalExerciseParams.PreviewImage.gameObject.SetActive(true);
             _globalExerciseParams.PreviewImagePlaceholder.SetActive(false);
+            www.Dispose();
        }
 
 

@@ -82,7 +82,7 @@ public class TMGoalsComponentController : MonoBehaviour {
 
         // Relies on Exercise being set whenever the load-success event fires.
         var selTMExercise = _tmGlobalService.Exercise.TrainingManagerExercise;
-        _dataSources.SelectedGoals = new ObservableList<TMGoal>(selTMExercise.Goals, true);
+        _dataSources.SelectedGoals = new ObservableList<TMGoal>(selTMExercise.Goals ?? Enumerable.Empty<TMGoal>(), true);
 
         TableTmExerciseGoals.DataSource = _dataSources.SelectedGoals;
     }
@@ -105,8 +105,12 @@ public class TMGoalsComponentController : MonoBehaviour {
     /// Accept from the goals panel at the right
     /// </summary>
     public void AcceptGoal() {
-        // A goal whose alias is already in the table is not added again. _currentSourceGoal must
-        // be selected first, or this throws.
+        // With no goal selected in the dialog it just closes. A goal whose alias is already in the
+        // table is not added again.
+        if (ObjectUtil.IsNull(_currentSourceGoal)) {
+            _dialogManager.CloseGoalsDialog();
+            return;
+        }
         if (TableTmExerciseGoals.DataSource.Any((f) => f.Alias != null && f.Alias == _currentSourceGoal.Alias)) {
             Debug.Log("Ya existe!!!");
             _currentSelectedGoal = null;

@@ -28,7 +28,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a file:// URL at once; a PNG gives its size, other data the engine's 8x8 stand-in.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -38,6 +38,11 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get; }
+
+        /// <summary>The stand-in reads the whole file at once and holds no download to release.</summary>
+        public void Dispose()
+        {
+        }
 
         private static int BigEndian(byte[] bytes, int at)
         {
