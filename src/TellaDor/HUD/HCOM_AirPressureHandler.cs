@@ -56,7 +56,7 @@ namespace TellaDor.HUD
         {
             base.SubscribeToBus();
 
-            databus.SubscribeOnChangeValue(DataBusKey.EngineRunning, SimulatedRotation);
+            databus.SubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
             // Pressure changes move the needles only when IndicatorsAnimationFloat sees the engine
             // running and the key at 0 or above.
             databus.SubscribeOnChangeValue(DataBusKey.BrakePressure, IndicatorsAnimationFloat);
@@ -67,7 +67,7 @@ namespace TellaDor.HUD
         {
             base.UnsubscribeToBus();
 
-            databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, SimulatedRotation);
+            databus.UnsubscribeOnChangeValue(DataBusKey.EngineRunning, IsEngineRunning);
             databus.UnsubscribeOnChangeValue(DataBusKey.BrakePressure, IndicatorsAnimationFloat);
             databus.UnsubscribeOnChangeValue(DataBusKey.IgnitionKey, IndicatorsAnimation);
         }
@@ -101,10 +101,9 @@ namespace TellaDor.HUD
         }
 
         /// <summary>
-        /// Engine state handler; same name as the coroutine below, told apart by its parameter
-        /// list.
+        /// Engine state handler.
         /// </summary>
-        private void SimulatedRotation(DataBusObject dataBusObject)
+        private void IsEngineRunning(DataBusObject dataBusObject)
         {
             _isEngineRunning = (bool) dataBusObject.Value;
 
