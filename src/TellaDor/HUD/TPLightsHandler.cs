@@ -40,12 +40,12 @@ namespace TellaDor.HUD
         /// This parameter is to store the coroutine of the right light
         /// </summary>
         /// using it lets the user STOP light coroutine
-        private IEnumerator<float> _rightBlinkcoroutine;
+        private IEnumerator<float> _rightBlinkCoroutine;
         /// <summary>
         /// This parameter is to store the coroutine of the left light
         /// </summary>
         /// using it lets the user STOP light coroutine
-        private IEnumerator<float> _LeftBlinkcoroutine;
+        private IEnumerator<float> _leftBlinkCoroutine;
 
         private bool _isInitialAnimation;
         /// <summary>
@@ -515,16 +515,16 @@ namespace TellaDor.HUD
 
         private bool TryRead(DataBusKey id)
         {
-            DataBusObject sprite;
+            DataBusObject dataBusObject;
             // A key that has not been written reads as false; a value that is not a bool would
             // throw at the cast.
-            return databus.TryRead(id, out sprite) && (bool) sprite.Value;
+            return databus.TryRead(id, out dataBusObject) && (bool) dataBusObject.Value;
         }
 
+        private int _keyState = -1;
         /// <summary>
         /// Controls the blink of the right or left lights, depending the activated one
         /// </summary>
-        private int _keyState = -1;
         private void CheckBlinkers()
         {
             if (!_isInitialAnimation)
@@ -553,32 +553,32 @@ namespace TellaDor.HUD
                     // a second coroutine would be started for the same side.
                     if (leftSignalOn && !_isLeftBlinking)
                     {
-                        _LeftBlinkcoroutine = LeftBlink(BlinkRate);
-                        coroutineService.StartCoroutine(this, _LeftBlinkcoroutine);
+                        _leftBlinkCoroutine = LeftBlink(BlinkRate);
+                        coroutineService.StartCoroutine(this, _leftBlinkCoroutine);
                     }
                     if (rightSignalOn && !_isRightBlinking)
                     {
-                        _rightBlinkcoroutine = RightBlink(BlinkRate);
-                        coroutineService.StartCoroutine(this, _rightBlinkcoroutine);
+                        _rightBlinkCoroutine = RightBlink(BlinkRate);
+                        coroutineService.StartCoroutine(this, _rightBlinkCoroutine);
                     }
                     // Hazards restart both blink coroutines together so the two arrows flash in
                     // phase; the stop calls come first so an older coroutine does not keep
                     // toggling the same image alongside the new one.
                     if (warningSignalOn && (!_isLeftBlinking || !_isRightBlinking))
                     {
-                        if (_LeftBlinkcoroutine != null)
+                        if (_leftBlinkCoroutine != null)
                         {
-                            coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
+                            coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
                         }
 
-                        if (_rightBlinkcoroutine != null)
+                        if (_rightBlinkCoroutine != null)
                         {
-                            coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
+                            coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
                         }
-                        _LeftBlinkcoroutine = LeftBlink(BlinkRate);
-                        coroutineService.StartCoroutine(this, _LeftBlinkcoroutine);
-                        _rightBlinkcoroutine = RightBlink(BlinkRate);
-                        coroutineService.StartCoroutine(this, _rightBlinkcoroutine);
+                        _leftBlinkCoroutine = LeftBlink(BlinkRate);
+                        coroutineService.StartCoroutine(this, _leftBlinkCoroutine);
+                        _rightBlinkCoroutine = RightBlink(BlinkRate);
+                        coroutineService.StartCoroutine(this, _rightBlinkCoroutine);
                     }
                     return;
                 }
@@ -587,13 +587,13 @@ namespace TellaDor.HUD
             // allowed states skip this block.
             if (_isLeftBlinking || _isRightBlinking)
             {
-                if (_LeftBlinkcoroutine != null)
+                if (_leftBlinkCoroutine != null)
                 {
-                    coroutineService.StopCoroutine(this, _LeftBlinkcoroutine);
+                    coroutineService.StopCoroutine(this, _leftBlinkCoroutine);
                 }
-                if (_rightBlinkcoroutine != null)
+                if (_rightBlinkCoroutine != null)
                 {
-                    coroutineService.StopCoroutine(this, _rightBlinkcoroutine);
+                    coroutineService.StopCoroutine(this, _rightBlinkCoroutine);
                 }
                 _isRightBlinking = false;
                 _isLeftBlinking = false;
@@ -668,8 +668,8 @@ namespace TellaDor.HUD
             // Blink coroutines are cleared so nothing holds on to them after the handler is
             // destroyed.
             StopAllCoroutines();
-            _LeftBlinkcoroutine = null;
-            _rightBlinkcoroutine = null;
+            _leftBlinkCoroutine = null;
+            _rightBlinkCoroutine = null;
         }
 
         #endregion Methods
