@@ -67,10 +67,10 @@ public class TMGoalsComponentController : MonoBehaviour {
         InitGoals(_tmGlobalService);
 
         // LocUI
-        var localizationService = _tmGlobalService as TellaDor.Services.TrainingManager.TrainingManagerEditorGlobalService;
+        var globalService = _tmGlobalService as TellaDor.Services.TrainingManager.TrainingManagerEditorGlobalService;
         // This cast requires the concrete global service; any other implementation gives null
         // here.
-        localizationService.LocalizeGoals(_dataSources.SelectedGoals.ToList());
+        globalService.LocalizeGoals(_dataSources.SelectedGoals.ToList());
 
         TableTmExerciseGoals.DataSource = _dataSources.SelectedGoals;
     }
@@ -173,13 +173,13 @@ public class TMGoalsComponentController : MonoBehaviour {
         _dataSources.SelectedGoals.Remove(value);
     }
 
-    public void SetRepetitions(string points) {
+    public void SetRepetitions(string repetitions) {
         if (_currentSelectedGoal == null) {
             return;
         }
 
         // Text that is not a number is ignored and the goal keeps its old value.
-        if (int.TryParse(points, out var rep)) {
+        if (int.TryParse(repetitions, out var rep)) {
             _currentSelectedGoal.Repetitions = rep;
             TableTmExerciseGoals.UpdateItems();
         }

@@ -82,8 +82,8 @@ public partial class TMInputToEntitiesManager : MonoBehaviour, IInitializable {
     private void EnableUserVehiclePerceptionColliders(bool enable) {
         var vehicleColliders = vehicleService.MainVehicle.GetComponentsInVehicle<Collider>();
         foreach (var vehicleCollider in vehicleColliders) {
-            var maskedName = LayerMask.LayerToName(vehicleCollider.gameObject.layer);
-            if (maskedName == "P_UserVehicle") {
+            var layerName = LayerMask.LayerToName(vehicleCollider.gameObject.layer);
+            if (layerName == "P_UserVehicle") {
                 continue;
             }
 
