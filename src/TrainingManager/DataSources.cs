@@ -95,8 +95,7 @@ namespace TrainingManager {
             ResultsParamValue[] copy = new ResultsParamValue[rp.Values.Length];
             for (int i = 0; i < rp.Values.Length; i++) {
                 // Copy of the const
-                ResultsParamValue item = rp.Values[i];
-                copy[i] = item.CloneLocalized(localization);
+                copy[i] = rp.Values[i].CloneLocalized(localization);
             }
             return copy;
         }

@@ -81,7 +81,6 @@ public abstract class EditRoutePanelController : PanelController
 
         // We move the properties panel right at the side of the main panel
         propertiesPanel.transform.localPosition = new Vector2(mainPanelRect.width, 0);
-        Vector3 propertiesPanelPos = propertiesPanel.transform.position;
         Vector3 propertiesPanelLocalPos = propertiesPanel.transform.localPosition;
 
         Rect propertiesPanelRect = (propertiesPanel.transform as RectTransform).rect;
