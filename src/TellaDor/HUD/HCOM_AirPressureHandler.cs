@@ -83,8 +83,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () => _isEngineRunning && (_keyState >= 0)
-                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset : 0)
+                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () =>
+                            PressureTarget(_descAirPressure.MainNeedleOffset))
                     );
                 }
 
@@ -93,8 +93,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () => _isEngineRunning && (_keyState >= 0)
-                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset : 0)
+                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () =>
+                            PressureTarget(_descAirPressure.SecondaryNeedleOffset))
                     );
                 }
             }
@@ -159,8 +159,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () => _isEngineRunning && (_keyState >= 0)
-                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.MainNeedleOffset : 0)
+                        SimulatedRotation(_descAirPressure.AirPressureMainNeedle, () =>
+                            PressureTarget(_descAirPressure.MainNeedleOffset))
                     );
                 }
 
@@ -169,8 +169,8 @@ namespace TellaDor.HUD
                     coroutineService.StartCoroutine
                     (
                         this,
-                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () => _isEngineRunning && (_keyState >= 0)
-                            ? NeedleValueFor(DataBusKey.BrakePressure) + _descAirPressure.SecondaryNeedleOffset : 0)
+                        SimulatedRotation(_descAirPressure.AirPressureSecondaryNeedle, () =>
+                            PressureTarget(_descAirPressure.SecondaryNeedleOffset))
                     );
                 }
             }
@@ -178,6 +178,15 @@ namespace TellaDor.HUD
             {
                 InitialState();
             }
+        }
+
+        /// <summary>
+        /// The brake pressure plus the needle's offset while the engine runs and the key is at 0 or
+        /// above; zero otherwise, so a running motion turns back when either stops.
+        /// </summary>
+        private float PressureTarget(float offset)
+        {
+            return _isEngineRunning && (_keyState >= 0) ? NeedleValueFor(DataBusKey.BrakePressure) + offset : 0;
         }
     }
 }
